@@ -533,6 +533,12 @@ namespace FilterSample
 					continue;
 				}
 
+				if(args[i].ToLower() == "-nd")	//do not create directory
+				{
+					m_createDir = false;
+					continue;
+				}
+
 				if(args[i].ToLower() == "-nh")	//eclude mail header
 				{
 					m_excludeMailHeader = true;
