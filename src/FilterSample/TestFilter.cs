@@ -14,7 +14,7 @@ namespace FilterSample
             Autonomy.API.Filter.Filter objFilter = null;
 			try
 			{
-				if (!this.ProcessFT2Command(args))
+				if (!this.ProcessFT1Command(args))
 					return;
 				Console.WriteLine("*** filtering file to file ***");
 				Console.WriteLine("Input File - " + m_inFile);
@@ -523,7 +523,7 @@ namespace FilterSample
 		}
 
 		
-		private bool ProcessFT2Command(string[] args)
+		private bool ProcessFT1Command(string[] args)
 		{
 			bool bSuccess = true;
 			if( args.Length < 3)
